@@ -1,0 +1,11 @@
+using System.ServiceModel;
+
+namespace Client
+{
+    [ServiceContract]
+    public interface IHelloServiceBus
+    {
+        [OperationContract]
+        string SayHello(string name);
+    }
+}
