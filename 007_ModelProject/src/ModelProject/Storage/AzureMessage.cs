@@ -23,7 +23,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Model.Storage
                 this.PopReceipt = powershellObject.Properties["PopReceipt"].Value.ToString();
 
             if (powershellObject.Properties["NextVisibleTime"].Value != null)
-                this.TimeNextVisible = (DateTime)powershellObject.Properties["TimeNextVisible"].Value;
+                this.TimeNextVisible = (DateTime)powershellObject.Properties["NextVisibleTime"].Value;
         }
 
         private string _messageAsString;
