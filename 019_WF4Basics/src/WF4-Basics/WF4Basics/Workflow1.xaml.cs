@@ -73,6 +73,7 @@ namespace XamlStaticHelperNamespace
             returnValue.Add(Load("System.Xaml, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"));
             returnValue.Add(Load("System.Xml, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"));
             returnValue.Add(Load("System.Xml.Linq, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"));
+            returnValue.Add(Load("Workflow4Basics"));
             returnValue.Add(System.Reflection.Assembly.GetExecutingAssembly());
             return returnValue;
         }
