@@ -224,17 +224,12 @@ namespace System.Management.Automation
         {
             PSDriveInfo drive;
             string inner = context.Engine.Split(path, out drive);
-            string leaf = inner.Substring(inner.LastIndexOf('/') + 1);
-            if (WildcardPattern.ContainsWildcardCharacters(leaf))
+            string leaf = CommandContext.Leaf(inner);
+            bool filter = drive != null && WildcardPattern.ContainsWildcardCharacters(leaf);
+            WildcardPattern pattern = new WildcardPattern(filter ? leaf : "*");
+            foreach (PathInfo item in context.Resolve(filter ? drive.Name + ":" + inner.Substring(0, inner.Length - leaf.Length) : path, false))
             {
-                string parent = inner.Substring(0, inner.Length - leaf.Length).TrimEnd('/');
-                WildcardPattern pattern = new WildcardPattern(leaf);
-                context.Emit(context.Call(drive, p => p.GetChildItems(parent, recurse)).Where(i => pattern.IsMatch(i.Key.Substring(i.Key.LastIndexOf('/') + 1))));
-                return;
-            }
-            foreach (PathInfo item in context.Resolve(path, false))
-            {
-                context.Emit(context.Call(item.Drive, p => p.GetChildItems(item.ProviderPath, recurse)));
+                context.Emit(context.Call(item.Drive, p => p.GetChildItems(item.ProviderPath, recurse)).Where(i => pattern.IsMatch(CommandContext.Leaf(i.Key))));
             }
         }
 
@@ -310,7 +305,8 @@ namespace System.Management.Automation
                 }
                 if (!text.StartsWith("$", StringComparison.Ordinal))
                 {
-                    RunCommand(text, ParseCommand(text, out string name), output, errors);
+                    List<CommandParameter> parameters = ParseCommand(text, out string name);
+                    RunCommand(name, parameters, output, errors);
                     continue;
                 }
                 try
@@ -494,30 +490,24 @@ namespace System.Management.Automation
             PSDriveInfo drive;
             string inner = Engine.Split(path, out drive);
             Collection<PathInfo> found = new Collection<PathInfo>();
-            string leaf = inner.Substring(inner.LastIndexOf('/') + 1);
-            if (drive != null && WildcardPattern.ContainsWildcardCharacters(leaf))
+            if (drive != null && WildcardPattern.ContainsWildcardCharacters(inner))
             {
-                string parent = inner.Substring(0, inner.Length - leaf.Length).TrimEnd('/');
-                WildcardPattern pattern = new WildcardPattern(leaf);
-                foreach (KeyValuePair<string, object> item in Call(drive, p => p.GetChildItems(parent, false)))
+                // A part with wildcards stands for the children that match it; the other parts must exist.
+                List<string> paths = new List<string> { string.Empty };
+                foreach (string part in inner.Split('/'))
                 {
-                    if (pattern.IsMatch(item.Key.Substring(item.Key.LastIndexOf('/') + 1)))
-                    {
-                        found.Add(new PathInfo(drive, drive.Name + ":" + item.Key, item.Key));
-                    }
+                    WildcardPattern pattern = new WildcardPattern(part);
+                    paths = WildcardPattern.ContainsWildcardCharacters(part)
+                        ? paths.SelectMany(p => Call(drive, provider => provider.GetChildItems(p, false))).Select(i => i.Key).Where(k => pattern.IsMatch(Leaf(k))).ToList()
+                        : paths.Select(p => p.Length == 0 ? part : p + "/" + part).Where(p => Exists(drive, p)).ToList();
+                }
+                foreach (string each in paths)
+                {
+                    found.Add(new PathInfo(drive, drive.Name + ":" + each, each));
                 }
                 return found;
             }
-            bool exists = false;
-            if (drive == null)
-            {
-                exists = File.Exists(inner) || Directory.Exists(inner);
-            }
-            else
-            {
-                Call(drive, p => exists = p.ItemExists(inner));
-            }
-            if (exists)
+            if (drive == null ? File.Exists(inner) || Directory.Exists(inner) : Exists(drive, inner))
             {
                 found.Add(new PathInfo(drive, path, inner));
                 return found;
@@ -529,6 +519,18 @@ namespace System.Management.Automation
             }
             WriteError(new ErrorRecord(missing, "PathNotFound", ErrorCategory.ObjectNotFound, path));
             return found;
+        }
+
+        internal static string Leaf(string path)
+        {
+            return path.Substring(path.LastIndexOf('/') + 1);
+        }
+
+        private bool Exists(PSDriveInfo drive, string path)
+        {
+            bool exists = false;
+            Call(drive, p => exists = p.ItemExists(path));
+            return exists;
         }
     }
 
