@@ -55,7 +55,7 @@ namespace EarlyStorageExample
                 {
                     foreach (AzureBlob item in host.RetrieveBlobs(name, "*"))
                     {
-                        Console.WriteLine("listed blob: {0}/{1}, {2} bytes, {3}", item.Container.Name, item.Name, item.Size, item.LastWriteTimeUtc.ToString("u", CultureInfo.InvariantCulture));
+                        Console.WriteLine("listed blob: {0}, {1} bytes, {2}, {3}", item.Name, item.Size, item.LastWriteTimeUtc.ToString("u", CultureInfo.InvariantCulture), item.Url);
                     }
                 }
 

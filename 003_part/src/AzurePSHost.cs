@@ -712,7 +712,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             // Now fetch the properties, we don't fetch these on the original query
             // since it makes so many queries to the service if we fetch everything
             // in one go, and we don't need these till we click on a queue
-            const string Script = "$s = $q.Size";
+            const string Script = "$s = $q.ApproximateMessageCount";
             this.runspace.SessionStateProxy.SetVariable("s", 0);
             foreach (AzureQueue queue in queues)
             {
