@@ -4,6 +4,7 @@
 using System;
 using System.Management.Automation;
 using System.Management.Automation.Provider;
+using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.StorageClient;
 
 namespace CloudDriveSnapin
@@ -46,7 +47,14 @@ namespace CloudDriveSnapin
         {
             foreach (CloudQueue queue in Client.ListQueues())
             {
-                WriteQueue(queue);
+                try
+                {
+                    WriteQueue(queue);
+                }
+                catch (StorageException e) when (e.RequestInformation.HttpStatusCode == 404)
+                {
+                    // deleted since the listing: not there any more
+                }
             }
         }
 
