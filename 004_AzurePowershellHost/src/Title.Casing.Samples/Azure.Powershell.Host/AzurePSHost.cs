@@ -200,6 +200,9 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             if (capturedContainers != null && capturedContainers.Count > 0)
             {
                 container = new AzureBlobContainer(capturedContainers[0]);
+                Dictionary<string, object> scriptParameters = new Dictionary<string, object> { { "c", container.PSObject }, { "p", null } };
+                PSHelper.ExecuteScript(this, @"$p = $c.IsPublic()", scriptParameters);
+                container.IsPublic = (Boolean)scriptParameters["p"];
                 return container;
             }
 

@@ -2,7 +2,6 @@ namespace Microsoft.Samples.WindowsAzureMmc.SnapIn.Views
 {
     using System.Collections.ObjectModel;
     using System.IO;
-    using System.Linq;
     using System.Windows.Forms;
     using Microsoft.ManagementConsole;
     using Microsoft.Samples.WindowsAzureMmc.Model;
@@ -47,14 +46,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.SnapIn.Views
 
         private void GetBlobs(string containerName)
         {
-            Collection<AzureBlob> blobs = host.RetrieveBlobs(containerName, ALLBLOBS);
-            // the host fetches the BLOBs' container without its access; the listed container knows it
-            AzureBlobContainer listed = blobControl.DisplayedBlobContainers.FirstOrDefault(c => c.Name == containerName);
-            foreach (AzureBlob blob in blobs.Where(b => b.Container != null && listed != null))
-            {
-                blob.Container.IsPublic = listed.IsPublic;
-            }
-            blobControl.DisplayedBlobs = blobs;
+            blobControl.DisplayedBlobs = host.RetrieveBlobs(containerName, ALLBLOBS);
         }
 
         private void AddNewContainer()
