@@ -419,7 +419,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                             "path", 
                             BuildCloudPath(
                                 AzurePSHost.BLOBDRIVEMONIKER, 
-                                blob.Url.LocalPath.Replace(AzurePSHost.PATHSEPERATOR + accountName, string.Empty)));
+                                this.usingDevStorage ? blob.Url.LocalPath.Substring(AzurePSHost.PATHSEPERATOR.Length + this.accountName.Length) : blob.Url.LocalPath));
                         copyCommand.Parameters.Add("destination", destinationPath);
                         copyCommand.Parameters.Add("ErrorAction", "stop");
 
@@ -479,7 +479,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                             "path", 
                             BuildCloudPath(
                                 AzurePSHost.BLOBDRIVEMONIKER, 
-                                blob.Url.LocalPath.Replace(AzurePSHost.PATHSEPERATOR + accountName, string.Empty)));
+                                this.usingDevStorage ? blob.Url.LocalPath.Substring(AzurePSHost.PATHSEPERATOR.Length + this.accountName.Length) : blob.Url.LocalPath));
                         copyCommand.Parameters.Add("destination", destinationPath);
                         copyCommand.Parameters.Add("ErrorAction", "stop");
 

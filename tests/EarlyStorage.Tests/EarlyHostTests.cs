@@ -60,14 +60,21 @@ namespace EarlyStorage.Tests
             Directory.CreateDirectory(Path.Combine(source, "sub"));
             File.WriteAllText(Path.Combine(source, "a.txt"), "top");
             File.WriteAllBytes(Path.Combine(source, "sub", "b.bin"), new byte[] { 0, 1, 2, 255 });
+            File.WriteAllText(Path.Combine(source, "sub", "devstoreaccount1.txt"), "named after the account");
             try
             {
                 AzureBlobContainer container = host.UploadContainer(source, name, true);
                 Assert.IsFalse(container.IsPublic);
+                AzureBlob listed = host.RetrieveBlobs(name, "a.txt").Single();
+                listed.PSObject.Properties["Size"].Value = 3000000000L;
+                Assert.AreEqual(3000000000L, new AzureBlob(listed.Container, listed.PSObject, new Uri("http://127.0.0.1:10000/devstoreaccount1")).Size);
                 host.DownloadContainer(name, Path.Combine(root, "down"));
                 string downloaded = Path.Combine(root, "down", "devstoreaccount1", name);
                 Assert.AreEqual("top", File.ReadAllText(Path.Combine(downloaded, "a.txt")));
                 CollectionAssert.AreEqual(new byte[] { 0, 1, 2, 255 }, File.ReadAllBytes(Path.Combine(downloaded, "sub", "b.bin")));
+                Assert.AreEqual("named after the account", File.ReadAllText(Path.Combine(downloaded, "sub", "devstoreaccount1.txt")));
+                host.DownloadBlobs(name, host.RetrieveBlobs(name, @"sub\devstoreaccount1.txt"), Path.Combine(root, "one"));
+                Assert.IsTrue(File.Exists(Path.Combine(root, "one", "devstoreaccount1", name, "sub", "devstoreaccount1.txt")));
             }
             finally
             {

@@ -73,6 +73,9 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
             host.UploadBlob(PRIVATECONTAINER, @"somefolder\solutions", "solutions.jpg");
             Assert.AreEqual(2, host.RetrieveBlobs(PRIVATECONTAINER, "*").Count);
             Assert.AreEqual("/devstoreaccount1/hostjobs-private/somefolder/solutions", host.RetrieveBlobs(PRIVATECONTAINER, @"somefolder\*").Single().Url.AbsolutePath);
+            AzureBlob listed = host.RetrieveBlobs(PRIVATECONTAINER, "solutions").Single();
+            listed.PSObject.Properties["Size"].Value = 3000000000L;
+            Assert.AreEqual(3000000000L, new AzureBlob(listed.Container, listed.PSObject, new Uri(Settings.Default.BlobServiceUrl)).Size);
         }
 
         [TestMethod]

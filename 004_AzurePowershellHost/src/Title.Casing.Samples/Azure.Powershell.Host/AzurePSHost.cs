@@ -324,7 +324,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                     dirpath.Create();
 
                     Command cmdDownloadBlob = new Command("Copy-cd");
-                    cmdDownloadBlob.Parameters.Add("path", BuildCloudPath(BLOBDRIVEMONIKER, currentBlob.Url.LocalPath.Replace("/" + accountName, string.Empty)));
+                    cmdDownloadBlob.Parameters.Add("path", BuildCloudPath(BLOBDRIVEMONIKER, usingDevStorage ? currentBlob.Url.LocalPath.Substring(accountName.Length + 1) : currentBlob.Url.LocalPath));
                     cmdDownloadBlob.Parameters.Add("destination", filename);
                     cmdDownloadBlob.Parameters.Add("ErrorAction", "stop");
 
@@ -367,7 +367,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                     dirpath.Create();
 
                     Command cmdDownloadBlob = new Command("Copy-cd");
-                    cmdDownloadBlob.Parameters.Add("path", BuildCloudPath(BLOBDRIVEMONIKER, currentBlob.Url.LocalPath.Replace("/" + accountName, string.Empty)));
+                    cmdDownloadBlob.Parameters.Add("path", BuildCloudPath(BLOBDRIVEMONIKER, usingDevStorage ? currentBlob.Url.LocalPath.Substring(accountName.Length + 1) : currentBlob.Url.LocalPath));
                     cmdDownloadBlob.Parameters.Add("destination", filename);
                     cmdDownloadBlob.Parameters.Add("ErrorAction", "stop");
 

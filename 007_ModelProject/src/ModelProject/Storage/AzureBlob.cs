@@ -30,7 +30,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Model.Storage
             this.ObjectName = powershellObject.Properties["ObjectName"].Value.ToString();
             this.Name = this.ObjectName;
 
-            this.Size = Convert.ToInt32(powershellObject.Properties["Size"].Value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            this.Size = Convert.ToInt64(powershellObject.Properties["Size"].Value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             if (powershellObject.Properties["MetaData"] != null)
                 this.Metadata = powershellObject.Properties["MetaData"].Value as NameValueCollection;
@@ -49,7 +49,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Model.Storage
         private string _fullName;
         private DateTime _lastWriteTimeUtc;
         private string _objectName;
-        private int _size;
+        private long _size;
         private string _path;
         private NameValueCollection _metadata;
         private AzureBlobContainer _container;
@@ -97,7 +97,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Model.Storage
         }
 
         [ReadOnly(true)]
-        public int Size
+        public long Size
         {
             get { return _size; }
             set { _size = value; }

@@ -31,7 +31,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Model.Storage
             LastWriteTimeUtc = (DateTime)powershellObject.Properties["LastWriteTimeUtc"].Value;
             ObjectName = (powershellObject.Properties["ObjectName"].Value).ToString();
             Name = ObjectName;
-            Size = Convert.ToInt32((powershellObject.Properties["Size"].Value).ToString(), CultureInfo.InvariantCulture);
+            Size = Convert.ToInt64((powershellObject.Properties["Size"].Value).ToString(), CultureInfo.InvariantCulture);
             if (powershellObject.Properties["MetaData"] != null)
             {
                 Metadata = powershellObject.Properties["MetaData"].Value as NameValueCollection;
@@ -56,7 +56,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Model.Storage
         [ReadOnly(true)]
         public string ObjectName { get; set; }
         [ReadOnly(true)]
-        public int Size { get; set; }
+        public long Size { get; set; }
         [ReadOnly(true)]
         public string Path { get; set; }
         [ReadOnly(true)]
