@@ -97,9 +97,12 @@ namespace TwitterService.Tests
             {
                 client.Headers[HttpRequestHeader.ContentType] = "application/xml";
                 client.UploadData(Service, Encoding.UTF8.GetBytes(status.ToString()));
+                client.Headers[HttpRequestHeader.ContentType] = "application/xml";
+                client.UploadData(Service, Encoding.UTF8.GetBytes(new XElement(ns + "Status", new XElement(ns + "Text", "No name given")).ToString()));
             }
             Assert.AreEqual("carol", (string)XElement.Parse(Get("status/6")).Element(ns + "Username"));
             CollectionAssert.Contains(Ids(""), "6");
+            CollectionAssert.AreEqual(new[] { "6" }, Ids("carol"));
         }
 
         [TestMethod]

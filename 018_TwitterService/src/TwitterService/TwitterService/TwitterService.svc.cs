@@ -56,7 +56,7 @@ InstanceContextMode.Single)]
             if (name == "foo")
                 throw new WebFaultException(HttpStatusCode.Forbidden);
             return statusdb.FindAll((Status s)=>
-                s.Username.ToLower().Equals(name.ToLower()));
+                s.Username != null && s.Username.ToLower().Equals(name.ToLower()));
         }
         public Status GetStatus(string id) {
             return statusdb.Find((Status s) => s.Id.Equals(id));
