@@ -89,11 +89,19 @@ namespace Microsoft.Samples.WindowsAzureMmc.SnapIn.Tests
         public void DownloadBlobsWritesTheSelectedBlobs()
         {
             string container = NewContainer("blobs", false, "a.txt", "b.txt");
-            SelectItem(List(SelectContainer(container), "blobsLV"), "b.txt");
+            Control control = SelectContainer(container);
+            ListView containers = List(control, "containersLV"), blobs = List(control, "blobsLV");
+            SelectItem(blobs, "b.txt");
             Answer("folder=" + Path.Combine(Folder, "out"));
             Click("Download BLOBs");
             string[] files = Directory.GetFiles(Path.Combine(Folder, "out"), "*", SearchOption.AllDirectories);
             Assert.AreEqual("b.txt", Path.GetFileName(files.Single()));
+            Item(containers, container).Selected = false;
+            Item(blobs, "b.txt").Selected = false;
+            SelectItem(blobs, "a.txt");
+            Answer("folder=" + Path.Combine(Folder, "out"));
+            Click("Download BLOBs");
+            Assert.AreEqual(2, Directory.GetFiles(Path.Combine(Folder, "out"), "*", SearchOption.AllDirectories).Length);
         }
 
         [TestMethod]

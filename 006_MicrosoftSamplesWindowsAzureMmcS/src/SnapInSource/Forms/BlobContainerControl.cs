@@ -304,7 +304,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.SnapIn.Forms
 
                 if (blobs.Count > 0)
                 {
-                    AzureBlobContainer container = getSelectedContainer();
+                    AzureBlobContainer container = getSelectedContainer() ?? blobs[0].Container;
                     DownloadBlobs(container.Name, blobs);
                 }
             }
@@ -865,7 +865,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.SnapIn.Forms
                 _blobFormView.SelectionData.ActionsPaneItems.Remove(_containerDelete);
             }
 
-            if (_blobFormView.SelectionData.ActionsPaneItems.Contains(_sepContainer))
+            if (_blobFormView.SelectionData.ActionsPaneItems.Contains(_sepViewContainer))
             {
                 _blobFormView.SelectionData.ActionsPaneItems.Remove(_sepViewContainer);
             }
@@ -901,7 +901,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.SnapIn.Forms
                 _blobFormView.SelectionData.ActionsPaneItems.Add(_blobDelete);
             }
 
-            if (!_blobFormView.SelectionData.ActionsPaneItems.Contains(_sepBlob))
+            if (!_blobFormView.SelectionData.ActionsPaneItems.Contains(_sepViewBlob))
             {
                 _blobFormView.SelectionData.ActionsPaneItems.Add(_sepViewBlob);
             }
