@@ -60,7 +60,15 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             this.usingDevStorage = isLocal;
             this.State = RunspaceState.BeforeOpen;
 
-            this.Initialize(account, key, blobEndpoint, queueEndpoint);
+            try
+            {
+                this.Initialize(account, key, blobEndpoint, queueEndpoint);
+            }
+            catch
+            {
+                this.Dispose();
+                throw;
+            }
         }
 
         /// <summary>

@@ -118,6 +118,11 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Helpers
                 runspace.SessionStateProxy.SetVariable("cred", cred);
                 p.Invoke();
             }
+            catch
+            {
+                runspace.Dispose();
+                throw;
+            }
             finally
             {
                 if (p != null)
