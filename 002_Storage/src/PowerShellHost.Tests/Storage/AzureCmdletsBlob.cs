@@ -169,7 +169,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
             Assert.IsNotNull(blobs, "Failed to get blobs");
             Assert.IsTrue(blobs.Count == 1, "Did not find exactly one blob in the container");
             host.DeleteBlob(@"btestb/solutions");
-            blobs = host.RetrieveBlobs(GOODCONTAINERNAME, @"solutions.jpg");
+            blobs = host.RetrieveBlobs(GOODCONTAINERNAME, @"solutions");
             Assert.IsNotNull(blobs, "Failed to get blobs");
             Assert.IsTrue(blobs.Count == 0, "Found blobs in the cotainer when there should be none");
         }
