@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # One command for a clean checkout: installs what is missing, starts the storage server (Azurite)
 # on 127.0.0.1, builds Backend.sln, runs every test under Xvfb (one test project at a time: the
-# storage tests share one Azurite, and a first-commit test counts all queues), and stops what it started.
+# storage tests share one Azurite, and a queue test counts all queues), and stops what it started.
 set -euo pipefail
 cd "$(dirname "$0")"
 need=()

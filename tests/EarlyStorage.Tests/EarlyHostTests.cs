@@ -9,7 +9,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace EarlyStorage.Tests
 {
     /// <summary>
-    /// The earlier storage host (003 with the 007 model) against development storage on 127.0.0.1:
+    /// The earlier storage host (Powershell.Host.Early) against development storage on 127.0.0.1:
     /// its one runspace serves every call, including calls after a failed one.
     /// </summary>
     [TestClass]

@@ -10,7 +10,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace TwitterService.Tests
 {
-    // Serves 018's web application with the stand-in ASP.NET host on the port its page reads the feed from.
+    // Serves the TwitterService web application with the stand-in ASP.NET host on the port its page reads the feed from.
     [TestClass]
     public class TwitterServiceTests
     {
@@ -23,7 +23,7 @@ namespace TwitterService.Tests
         public static void StartHost(TestContext context)
         {
             string bin = Path.GetDirectoryName(typeof(TwitterServiceTests).Assembly.Location);
-            string app = Path.GetFullPath(Path.Combine(bin, "../../../../../018_TwitterService/src/TwitterService/TwitterService"));
+            string app = Path.GetFullPath(Path.Combine(bin, "../../../../../src/TwitterService"));
             host = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(bin, "AspNetHost.exe")}\" \"{app}\" {Site}")
             {
                 UseShellExecute = false,
