@@ -12,27 +12,27 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
 {
     /// <summary>
-    /// The storage jobs of AzurePSHost that Blobs and Queues leave out. What a test makes is
-    /// named "hostjobs-..." and removed after it.
+    /// The storage operations of AzurePSHost that Blobs and Queues leave out. What a test makes is
+    /// named "hostops-..." and removed after it.
     /// </summary>
     [TestClass]
-    public class HostJobs
+    public class HostOperations
     {
-        private const string PUBLICCONTAINER = "hostjobs-public";
-        private const string PRIVATECONTAINER = "hostjobs-private";
-        private const string QUEUENAME = "hostjobs-queue";
+        private const string PUBLICCONTAINER = "hostops-public";
+        private const string PRIVATECONTAINER = "hostops-private";
+        private const string QUEUENAME = "hostops-queue";
         private AzurePSHost host;
         private string folder;
 
         [TestInitialize]
-        public void HostJobsInitialize()
+        public void HostOperationsInitialize()
         {
             host = new AzurePSHost(Settings.Default.Account, Settings.Default.Key, true, new Uri(Settings.Default.BlobServiceUrl), new Uri(Settings.Default.QueueServiceUrl), new PSHostUIForTesting());
-            folder = Path.Combine(Path.GetTempPath(), "hostjobs-" + Guid.NewGuid().ToString("N"));
+            folder = Path.Combine(Path.GetTempPath(), "hostops-" + Guid.NewGuid().ToString("N"));
         }
 
         [TestCleanup]
-        public void HostJobsCleanup()
+        public void HostOperationsCleanup()
         {
             host.DeleteBlobContainer(PUBLICCONTAINER);
             host.DeleteBlobContainer(PRIVATECONTAINER);
@@ -48,17 +48,17 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsListContainersPublicOrPrivate()
+        public void ListContainersPublicOrPrivate()
         {
             host.CreateBlobContainer(PUBLICCONTAINER, false);
             host.CreateBlobContainer(PRIVATECONTAINER, true);
-            Dictionary<string, bool> containers = host.RetrieveBlobContainers().Where(c => c.Name.StartsWith("hostjobs-", StringComparison.Ordinal)).ToDictionary(c => c.Name, c => c.IsPublic);
+            Dictionary<string, bool> containers = host.RetrieveBlobContainers().Where(c => c.Name.StartsWith("hostops-", StringComparison.Ordinal)).ToDictionary(c => c.Name, c => c.IsPublic);
             Assert.IsTrue(containers[PUBLICCONTAINER]);
             Assert.IsFalse(containers[PRIVATECONTAINER]);
         }
 
         [TestMethod]
-        public void HostJobsDeleteContainer()
+        public void DeleteContainer()
         {
             host.CreateBlobContainer(PRIVATECONTAINER, true);
             host.DeleteBlobContainer(PRIVATECONTAINER);
@@ -66,20 +66,20 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsListBlobsWithWildcardAndUnderFolder()
+        public void ListBlobsWithWildcardAndUnderFolder()
         {
             host.CreateBlobContainer(PRIVATECONTAINER, true);
             host.UploadBlob(PRIVATECONTAINER, "solutions", "solutions.jpg");
             host.UploadBlob(PRIVATECONTAINER, @"somefolder\solutions", "solutions.jpg");
             Assert.AreEqual(2, host.RetrieveBlobs(PRIVATECONTAINER, "*").Count);
-            Assert.AreEqual("/devstoreaccount1/hostjobs-private/somefolder/solutions", host.RetrieveBlobs(PRIVATECONTAINER, @"somefolder\*").Single().Url.AbsolutePath);
+            Assert.AreEqual("/devstoreaccount1/hostops-private/somefolder/solutions", host.RetrieveBlobs(PRIVATECONTAINER, @"somefolder\*").Single().Url.AbsolutePath);
             AzureBlob listed = host.RetrieveBlobs(PRIVATECONTAINER, "solutions").Single();
             listed.PSObject.Properties["Size"].Value = 3000000000L;
             Assert.AreEqual(3000000000L, new AzureBlob(listed.Container, listed.PSObject, new Uri(Settings.Default.BlobServiceUrl)).Size);
         }
 
         [TestMethod]
-        public void HostJobsDeleteBlob()
+        public void DeleteBlob()
         {
             host.CreateBlobContainer(PRIVATECONTAINER, true);
             host.UploadBlob(PRIVATECONTAINER, "solutions", "solutions.jpg");
@@ -88,7 +88,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsDownloadSelectedBlobs()
+        public void DownloadSelectedBlobs()
         {
             host.CreateBlobContainer(PRIVATECONTAINER, true);
             host.UploadBlob(PRIVATECONTAINER, "one", "solutions.jpg");
@@ -100,15 +100,15 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsUploadFolderAsContainer()
+        public void UploadFolderAsContainer()
         {
             WriteFolder(folder);
             Assert.AreEqual(PUBLICCONTAINER, host.UploadContainer(folder, PUBLICCONTAINER, false).Name);
-            CollectionAssert.AreEquivalent(new[] { "/devstoreaccount1/hostjobs-public/a.txt", "/devstoreaccount1/hostjobs-public/sub/b.txt" }, host.RetrieveBlobs(PUBLICCONTAINER, "*").Select(b => b.Url.AbsolutePath).ToArray());
+            CollectionAssert.AreEquivalent(new[] { "/devstoreaccount1/hostops-public/a.txt", "/devstoreaccount1/hostops-public/sub/b.txt" }, host.RetrieveBlobs(PUBLICCONTAINER, "*").Select(b => b.Url.AbsolutePath).ToArray());
         }
 
         [TestMethod]
-        public void HostJobsDownloadContainerToFolder()
+        public void DownloadContainerToFolder()
         {
             WriteFolder(Path.Combine(folder, "up"));
             host.UploadContainer(Path.Combine(folder, "up"), PRIVATECONTAINER, true);
@@ -119,7 +119,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsListQueuesWithLength()
+        public void ListQueuesWithLength()
         {
             host.CreateQueue(QUEUENAME);
             host.CreateMessage(QUEUENAME, "one");
@@ -128,7 +128,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsAddAndPeekMessagesWithContent()
+        public void AddAndPeekMessagesWithContent()
         {
             host.CreateQueue(QUEUENAME);
             Assert.IsTrue(host.CreateMessage(QUEUENAME, "first"));
@@ -137,7 +137,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsReportProgress()
+        public void ReportProgress()
         {
             List<string> messages = new List<string>();
             host.OnProgress += messages.Add;
@@ -146,7 +146,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
         }
 
         [TestMethod]
-        public void HostJobsFollowRunspaceState()
+        public void FollowRunspaceState()
         {
             Assert.AreEqual(RunspaceState.BeforeOpen, host.State);
             host.RetrieveBlobContainer(PRIVATECONTAINER);
