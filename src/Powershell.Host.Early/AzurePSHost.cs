@@ -221,8 +221,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                     this.runspace.SessionStateProxy.SetVariable("p", null);
                     pipeLine.Commands.AddScript(Script);
                     pipeLine.Invoke();
-                    bool props = (bool)this.runspace.SessionStateProxy.GetVariable("p");
-                    container.IsPublic = props;
+                    container.IsPublic = (bool)this.runspace.SessionStateProxy.GetVariable("p");
                 }
             }
 
@@ -263,8 +262,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                     // this is hoaky, we can't get the results from the item, it doesn't seem
                     // to roundtrip, we have to ask the item the question and then update the local copy instead
                     AzureBlobContainer container = new AzureBlobContainer(results[0]);
-                    bool props = (bool)this.runspace.SessionStateProxy.GetVariable("p");
-                    container.IsPublic = props;
+                    container.IsPublic = (bool)this.runspace.SessionStateProxy.GetVariable("p");
                     return container;
                 }
             }

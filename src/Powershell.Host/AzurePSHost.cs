@@ -171,8 +171,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                 };
                 PSHelper.ExecuteScript(this, isPublicScript, scriptParameters);
 
-                Boolean isPublic = (Boolean)scriptParameters["p"];
-                container.IsPublic = isPublic;
+                container.IsPublic = (Boolean)scriptParameters["p"];
 
                 capturedBlobContainers.Add(container);
             }
@@ -192,11 +191,11 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
 
             AzureBlobContainer container = null;
 
-            Command cmdRetrieveCNN = new Command("get-item");
-            cmdRetrieveCNN.Parameters.Add("Path", BuildCloudPath(BLOBDRIVEMONIKER, containerName, PATHSEPERATOR));
-            cmdRetrieveCNN.Parameters.Add("ErrorAction", "SilentlyContinue");
+            Command cmdRetrieveContainer = new Command("get-item");
+            cmdRetrieveContainer.Parameters.Add("Path", BuildCloudPath(BLOBDRIVEMONIKER, containerName, PATHSEPERATOR));
+            cmdRetrieveContainer.Parameters.Add("ErrorAction", "SilentlyContinue");
 
-            Collection<PSObject> capturedContainers = PSHelper.ExecuteCommand(this, cmdRetrieveCNN);
+            Collection<PSObject> capturedContainers = PSHelper.ExecuteCommand(this, cmdRetrieveContainer);
             if (capturedContainers != null && capturedContainers.Count > 0)
             {
                 container = new AzureBlobContainer(capturedContainers[0]);
@@ -240,7 +239,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             cmdCreateBlobContainer.Parameters.Add("path", BuildCloudPath(BLOBDRIVEMONIKER, containerName));
             cmdCreateBlobContainer.Parameters.Add("ErrorAction", "stop");
 
-            Collection<PSObject> createContainerResult = PSHelper.ExecuteCommand(this, cmdCreateBlobContainer);
+            PSHelper.ExecuteCommand(this, cmdCreateBlobContainer);
         }
 
         /// <summary>
@@ -257,7 +256,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             cmdUploadBlob.Parameters.Add("Destination", BuildCloudPath(BLOBDRIVEMONIKER, containerName, blobName));
             cmdUploadBlob.Parameters.Add("ErrorAction", "stop");
 
-            Collection<PSObject> uploadBlobResult = PSHelper.ExecuteCommand(this, cmdUploadBlob);
+            PSHelper.ExecuteCommand(this, cmdUploadBlob);
         }
 
         /// <summary>
@@ -310,9 +309,9 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
 
             if (container != null)
             {
-                string cnnname = localPath + container.Url.LocalPath + System.IO.Path.DirectorySeparatorChar;
-                cnnname = cnnname.Replace(@"/", System.IO.Path.DirectorySeparatorChar.ToString());
-                DirectoryInfo dirpath = new DirectoryInfo(cnnname);
+                string containerFolder = localPath + container.Url.LocalPath + System.IO.Path.DirectorySeparatorChar;
+                containerFolder = containerFolder.Replace(@"/", System.IO.Path.DirectorySeparatorChar.ToString());
+                DirectoryInfo dirpath = new DirectoryInfo(containerFolder);
                 dirpath.Create();
 
                 foreach (AzureBlob currentBlob in blobs)
@@ -328,7 +327,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                     cmdDownloadBlob.Parameters.Add("destination", filename);
                     cmdDownloadBlob.Parameters.Add("ErrorAction", "stop");
 
-                    Collection<PSObject> downloadBlobResult = PSHelper.ExecuteCommand(this, cmdDownloadBlob);
+                    PSHelper.ExecuteCommand(this, cmdDownloadBlob);
                     ReportProgress("Downloaded " + filename);
                 }
             }
@@ -353,9 +352,9 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             {
                 Collection<AzureBlob> currentContainerBlobs = RetrieveBlobs(containerName, WILDCARDSTRING);
                 string folder = path + container.Url.LocalPath + System.IO.Path.DirectorySeparatorChar;
-                string cnnname = folder.Replace(@"/", System.IO.Path.DirectorySeparatorChar.ToString());
+                string containerFolder = folder.Replace(@"/", System.IO.Path.DirectorySeparatorChar.ToString());
 
-                DirectoryInfo dirpath = new DirectoryInfo(cnnname);
+                DirectoryInfo dirpath = new DirectoryInfo(containerFolder);
                 dirpath.Create();
 
                 foreach (AzureBlob currentBlob in currentContainerBlobs)
@@ -371,7 +370,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
                     cmdDownloadBlob.Parameters.Add("destination", filename);
                     cmdDownloadBlob.Parameters.Add("ErrorAction", "stop");
 
-                    Collection<PSObject> downloadBlobResult = PSHelper.ExecuteCommand(this, cmdDownloadBlob);
+                    PSHelper.ExecuteCommand(this, cmdDownloadBlob);
                     ReportProgress("Downloaded " + filename);
                 }
             }
@@ -460,7 +459,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             cmdDeleteContainer.Parameters.Add("force");
             cmdDeleteContainer.Parameters.Add("ErrorAction", "SilentlyContinue");
 
-            Collection<PSObject> rdResult = PSHelper.ExecuteCommand(this, cmdDeleteContainer);
+            PSHelper.ExecuteCommand(this, cmdDeleteContainer);
         }
 
         /// <summary>
@@ -485,7 +484,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             cmdDeleteBlob.Parameters.Add("Path", BuildCloudPath(BLOBDRIVEMONIKER, blobName));
             cmdDeleteBlob.Parameters.Add("ErrorAction", "Stop");
 
-            Collection<PSObject> deleteBlobResult = PSHelper.ExecuteCommand(this, cmdDeleteBlob);
+            PSHelper.ExecuteCommand(this, cmdDeleteBlob);
         }
         #endregion
 
@@ -588,7 +587,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             cmdDeleteQueue.Parameters.Add("path", BuildCloudPath(QUEUEDRIVEMONIKER, queueName));
             cmdDeleteQueue.Parameters.Add("confirm");
             cmdDeleteQueue.Parameters.Add("ErrorAction", "stop");
-            Collection<PSObject> delResult = PSHelper.ExecuteCommand(this, cmdDeleteQueue);
+            PSHelper.ExecuteCommand(this, cmdDeleteQueue);
         }
 
         /// <summary>
@@ -601,7 +600,7 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host
             Command cmdClearQueueContents = new Command("clear-item");
             cmdClearQueueContents.Parameters.Add("Path", BuildCloudPath(QUEUEDRIVEMONIKER, queueName));
             cmdClearQueueContents.Parameters.Add("ErrorAction", "stop");
-            Collection<PSObject> purgeResult = PSHelper.ExecuteCommand(this, cmdClearQueueContents);
+            PSHelper.ExecuteCommand(this, cmdClearQueueContents);
         }
 
         /// <summary>
