@@ -20,13 +20,13 @@ namespace Microsoft.Samples.WindowsAzureMmc.Powershell.Host.Tests.Storage
 
         private static AzurePSHost host;
 
-        [ClassInitializeAttribute]
+        [ClassInitialize]
         public static void QueuesInitialize(TestContext context)
         {
             host = new AzurePSHost(Settings.Default.Account, Settings.Default.Key, true, new Uri(Settings.Default.BlobServiceUrl), new Uri(Settings.Default.QueueServiceUrl), new PSHostUIForTesting());
         }
 
-        [ClassCleanupAttribute]
+        [ClassCleanup]
         public static void QueuesCleanup()
         {
             host.Dispose();
